@@ -112,7 +112,7 @@ namespace Ralnevex.Network
 
                 using (var memorystream = new MemoryStream())
                 {
-                    await ProcessResponse(response, memorystream, request, state, progress);
+                    result.Canceled = !await ProcessResponse(response, memorystream, request, state, progress);
                     result.Content = memorystream.ToArray();
                 }
             }
@@ -129,7 +129,6 @@ namespace Ralnevex.Network
             {
                 if (progress != null)
                 {
-                    result.Canceled = true;
                     var progresscontainer = new DownloadProgress();
                     progresscontainer.ShouldCancelDownload = true;
                     progresscontainer.Request = request;
@@ -165,7 +164,7 @@ namespace Ralnevex.Network
                 result.HttpResponse = response;
                 result.Status = response.StatusCode;
 
-                await ProcessResponse(response, filestream, request, state, progress);
+                result.Canceled = !await ProcessResponse(response, filestream, request, state, progress);
 
                 filestream.Dispose();
             }
@@ -180,7 +179,6 @@ namespace Ralnevex.Network
             {
                 if (progress != null)
                 {
-                    result.Canceled = true;
                     var progresscontainer = new DownloadProgress();
                     progresscontainer.ShouldCancelDownload = true;
                     progresscontainer.Request = request;

@@ -445,7 +445,7 @@ namespace TalmeTor.NorviLia
 
             // Progress captures the caller's synchronization context, so the result is reported
             // there rather than on the pool thread.
-            var progNews = new Progress<LoadInfo<bool>>(completed);
+            IProgress<LoadInfo<bool>> progNews = new Progress<LoadInfo<bool>>(completed);
 
             Task.Run(async () =>
             {
