@@ -91,7 +91,7 @@ namespace Ralnevex.Network
         /// </summary>
         public virtual async Task<DownloadResponse> RequestAsync(WebRequest request, Action<DownloadProgress> progresshandler = null, object state = null)
         {
-            DownloadResponse result = new DownloadResponse();
+            DownloadResponse result = new DownloadResponse() { HttpRequest = request, State = state };
             Progress<DownloadProgress> progress = null;
             object responseState = null;
 
@@ -147,7 +147,7 @@ namespace Ralnevex.Network
         /// </summary>
         public virtual async Task<DownloadResponse> DownloadFileAsync(WebRequest request, Stream filestream, Action<DownloadProgress> progresshandler = null, object state = null)
         {
-            DownloadResponse result = new DownloadResponse();
+            DownloadResponse result = new DownloadResponse() { HttpRequest = request, State = state };
             Progress<DownloadProgress> progress = null;
             object responseState = null;
 

@@ -43,6 +43,17 @@ namespace Ralnevex.UI
             return position;
         }
 
+        /// <summary>
+        /// A recycled view of the right type is reused; otherwise a new one is made for the
+        /// context. Either way it is given the value at the position.
+        /// </summary>
+        public override View GetView(int position, View convertView, ViewGroup parent)
+        {
+            var view = convertView as TVIEW ?? (TVIEW)System.Activator.CreateInstance(typeof(TVIEW), context);
+            view.Value = values[position];
+            return view;
+        }
+
         public class CustomValue : Object
         {
             public TVALUE Value { get; set; }

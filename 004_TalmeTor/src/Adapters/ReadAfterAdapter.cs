@@ -5,7 +5,6 @@ using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
 using Android.App;
-using com.refractored.monodroidtoolkit.animations;
 using TalmeTor.Droid;
 using TalmeTor.NorviLia;
 using System;

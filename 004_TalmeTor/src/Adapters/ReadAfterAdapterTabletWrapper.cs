@@ -3,7 +3,6 @@ using Android.App;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using TalmeTor.Browser_Apps.ELROVIO_DEV.Schemas;
 using TalmeTor.NorviLia;
 using TalmeTor.Droid;
 using Android.Support.V4.App;

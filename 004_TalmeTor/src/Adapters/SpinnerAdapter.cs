@@ -8,6 +8,7 @@ using Android.Support.V4.App;
 using Android.Support.V4.View;
 using Android.Graphics;
 using TalmeTor.NorviLia;
+using TalmeTor.Droid;
 
 namespace TalmeTor.Adapters
 {

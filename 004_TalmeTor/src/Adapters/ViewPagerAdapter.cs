@@ -11,7 +11,6 @@ using Android.Widget;
 using Java.Lang;
 using Android.Support.V4.App;
 using Android.Support.V4.View;
-using TalmeTor.Browser_Apps.ELROVIO_DEV.Schemas;
 using TalmeTor.NorviLia;
 using TalmeTor.Droid;
 using TalmeTor.Fragments;

@@ -1,6 +1,5 @@
 using System;
 
-using Refractored.PagerSlidingTabStrip;
 
 using Android.App;
 using Android.Support.V4.App;
@@ -8,7 +7,6 @@ using Android.Support.V4.Widget;
 using Android.Widget;
 using TalmeTor.Fragments;
 using TalmeTor.NorviLia;
-using DK.Ostebaronen.Droid.ViewPagerIndicator;
 using Android.Views;
 using Android.Graphics;
 using System.Collections.Generic;

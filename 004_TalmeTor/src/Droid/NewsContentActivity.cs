@@ -240,28 +240,28 @@ namespace TalmeTor.Droid
 
                             Toast.MakeText(this, Resources.GetString(Resource.String.add_readlater_toast), ToastLength.Short).Show();
 
-                            if (MainActivity.LeftFrag is Fragments.LeftDrawerMenuFrag)
+                            if (MainActivity.LeftFrag is LeftDrawerMenuFrag)
                             {
                                 if (NewsVault.Instance.GetUserNews().Length != 0)
                                 {
-                                    ((MainActivity.LeftFrag as Fragments.LeftDrawerMenuFrag).TvNReadAfter).Text = NewsVault.Instance.GetUserNews().Length.ToString();
-                                    (MainActivity.LeftFrag as Fragments.LeftDrawerMenuFrag).TvNReadAfter.Visibility = ViewStates.Visible;
+                                    ((MainActivity.LeftFrag as LeftDrawerMenuFrag).TvNReadAfter).Text = NewsVault.Instance.GetUserNews().Length.ToString();
+                                    (MainActivity.LeftFrag as LeftDrawerMenuFrag).TvNReadAfter.Visibility = ViewStates.Visible;
                                 }
                                 else
                                 {
-                                    (MainActivity.LeftFrag as Fragments.LeftDrawerMenuFrag).TvNReadAfter.Visibility = ViewStates.Gone;
+                                    (MainActivity.LeftFrag as LeftDrawerMenuFrag).TvNReadAfter.Visibility = ViewStates.Gone;
                                 }
                             }
                             else
                             {
                                 if (NewsVault.Instance.GetUserNews().Length != 0)
                                 {
-                                    ((MainActivity.LeftFrag as Fragments.LeftDrawerMenuFragTablet).TvNReadAfter).Text = NewsVault.Instance.GetUserNews().Length.ToString();
-                                    (MainActivity.LeftFrag as Fragments.LeftDrawerMenuFragTablet).TvNReadAfter.Visibility = ViewStates.Visible;
+                                    ((MainActivity.LeftFrag as LeftDrawerMenuFragTablet).TvNReadAfter).Text = NewsVault.Instance.GetUserNews().Length.ToString();
+                                    (MainActivity.LeftFrag as LeftDrawerMenuFragTablet).TvNReadAfter.Visibility = ViewStates.Visible;
                                 }
                                 else
                                 {
-                                    (MainActivity.LeftFrag as Fragments.LeftDrawerMenuFragTablet).TvNReadAfter.Visibility = ViewStates.Gone;
+                                    (MainActivity.LeftFrag as LeftDrawerMenuFragTablet).TvNReadAfter.Visibility = ViewStates.Gone;
                                 }
                             }
 

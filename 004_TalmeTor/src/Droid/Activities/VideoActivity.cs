@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using Ralnevex.Droid.Activities;
 
 namespace TalmeTor.Droid.Activities
 {
