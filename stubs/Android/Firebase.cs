@@ -140,7 +140,9 @@ namespace Firebase.Iid
 				return;
 			Directory.CreateDirectory(Path.GetDirectoryName(File));
 			System.IO.File.WriteAllText(File, Guid.NewGuid().ToString("N"));
-			(Messaging.Services.Create("com.google.firebase.INSTANCE_ID_EVENT") as FirebaseInstanceIdService)?.OnTokenRefresh();
+			var service = Messaging.Services.Create("com.google.firebase.INSTANCE_ID_EVENT") as FirebaseInstanceIdService;
+			service?.OnTokenRefresh();
+			Phone.Record("log", "I/FirebaseInstanceId: new token sent to " + service?.GetType().Name);
 		}
 	}
 

@@ -24,6 +24,25 @@ namespace Android.Host
 		static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
 		static Thread thread;
 		static int busy;
+		static int working;
+
+		/// <summary>
+		/// The main thread's execution context carries this value into all the work it starts, so
+		/// the threads running that work can be counted.
+		/// </summary>
+		static readonly AsyncLocal<object> started = new AsyncLocal<object>(change =>
+		{
+			if (change.ThreadContextChanged && (change.PreviousValue == null) != (change.CurrentValue == null))
+				Interlocked.Add(ref working, change.CurrentValue != null ? 1 : -1);
+		});
+
+		/// <summary>
+		/// Threads now running work that the main thread started.
+		/// </summary>
+		internal static int Working
+		{
+			get { return working; }
+		}
 
 		public static bool IsCurrent
 		{
@@ -81,7 +100,7 @@ namespace Android.Host
 		static void Loop()
 		{
 			SynchronizationContext.SetSynchronizationContext(new UiContext());
-			Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new CultureInfo("pt-BR");
+			started.Value = thread;
 			foreach (var action in queue.GetConsumingEnumerable())
 			{
 				try
@@ -164,20 +183,12 @@ namespace Android.Host
 		/// Boots the phone with the app of the given type: its folders, the main thread, then the
 		/// [Application] class and the MainLauncher activity, as the launcher starts an app.
 		/// </summary>
-		public static void Boot(Assembly app, string dataDir, bool tablet, string appDir = null)
+		public static void Boot(Assembly app, string dataDir, bool tablet)
 		{
-			DataDir = Path.GetFullPath(dataDir);
-			AppDir = appDir ?? AppContext.BaseDirectory;
-			IsTablet = tablet;
-			Rotated = false;
-			Closed = false;
-			Crashed = null;
-			Directory.CreateDirectory(DataDir);
-			Content.Res.ResourceTable.Load();
-			StartMeter();
-			UiThread.Start();
+			Setup(dataDir, tablet, null);
 			UiThread.Invoke(() =>
 			{
+				Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new CultureInfo("pt-BR");
 				var appType = app.GetTypes().First(t => t.GetCustomAttribute<ApplicationAttribute>() != null);
 				App = (Application)Activator.CreateInstance(appType);
 				App.OnCreate();
@@ -188,19 +199,40 @@ namespace Android.Host
 		}
 
 		/// <summary>
-		/// Waits until the main queue is empty, no thread-pool work runs and no HTTP request is
-		/// open, several checks in a row.
+		/// The phone without the app: its folders, screen, resources and main thread.
+		/// </summary>
+		internal static void Setup(string dataDir, bool tablet, string appDir)
+		{
+			DataDir = Path.GetFullPath(dataDir);
+			AppDir = appDir ?? AppContext.BaseDirectory;
+			IsTablet = tablet;
+			Rotated = false;
+			Closed = false;
+			Crashed = null;
+			lock (Stack)
+				Stack.Clear();
+			lock (Events)
+				Events.Clear();
+			Dialogs.Clear();
+			Popup = null;
+			ShareSheet = null;
+			Directory.CreateDirectory(DataDir);
+			Content.Res.ResourceTable.Load();
+			StartMeter();
+			UiThread.Start();
+		}
+
+		/// <summary>
+		/// Waits until the main queue is empty, no work the app started runs or waits and no HTTP
+		/// request is open, several checks in a row.
 		/// </summary>
 		public static bool WaitIdle(int timeoutMs = 30000)
 		{
 			var deadline = DateTime.UtcNow.AddMilliseconds(timeoutMs);
 			int quiet = 0;
-			int own = Thread.CurrentThread.IsThreadPoolThread ? 1 : 0;
 			while (DateTime.UtcNow < deadline)
 			{
-				ThreadPool.GetAvailableThreads(out int free, out _);
-				ThreadPool.GetMaxThreads(out int max, out _);
-				bool idle = UiThread.Idle && requests == 0 && max - free <= own && ThreadPool.PendingWorkItemCount == 0;
+				bool idle = UiThread.Idle && requests == 0 && UiThread.Working == 0 && ThreadPool.PendingWorkItemCount == 0;
 				quiet = idle ? quiet + 1 : 0;
 				if (quiet >= 4)
 					return true;

@@ -22,7 +22,7 @@ namespace Device
 	{
 		public static string IdName(int id)
 		{
-			return id == 0 ? null : ResourceTable.Name(id) ?? id.ToString();
+			return id == 0 ? null : ResourceTable.Name(id) ?? SearchView.FrameworkIds.FirstOrDefault(i => i.Value == id).Key?.Split('/')[1] ?? id.ToString();
 		}
 
 		/// <summary>

@@ -542,16 +542,14 @@ namespace TalmeTor.Droid
                     // instead of a parent subcategory.
                     if (SubCategoryFragment.CurrentLevel == 0)
                     {
-                        CurrentFrag = new CategoriesFragment();
-                        SetActionBarTitle(Resources.GetString(Resource.String.menu_categories));
+                        SetContentFrag(new CategoriesFragment(), Resources.GetString(Resource.String.menu_categories));
 
                     }
                     else
                     {
                         NewsManager.Instance.SelectedCategory = NewsManager.Instance.ReturnCategory;
                         SubCategoryFragment.CurrentLevel--;
-                        CurrentFrag = new SubCategoryFragment(NewsManager.Instance.SelectedCategory);
-                        SetActionBarTitle(NewsManager.Instance.SelectedCategory.Name);
+                        SetContentFrag(new SubCategoryFragment(NewsManager.Instance.SelectedCategory), NewsManager.Instance.SelectedCategory.Name);
                     }
                 }
                 else if (CurrentFrag is BrowseFragment || CurrentFrag is NewsListFragment || NoNetwork)

@@ -71,9 +71,26 @@ namespace TalmeTor.Fragments
 			if (AppSettings.Language != lang)
             {
 				AppSettings.ForceLanguage(lang);
+				AppSettings.SetString("USERLANGUAGE", lang);
 				NewsReader.Instance.Reset();
 
 				ChangeNotificationGroup(lang);
+
+				// The categories are loaded again in the new language, as ConfigurationFragmentLanguages does.
+				ProgressDialog pd = ProgressDialog.Show(this.Activity, "", this.Activity.Resources.GetString(Resource.String.loadingcategories), true, false);
+				NewsReader.Instance.LoadCategories((loadInfo) =>
+				{
+					pd.Dismiss();
+					if (loadInfo.Error != null)
+					{
+						(this.Activity as MainActivity).ShowErrorNoNetwork();
+						return;
+					}
+					NewsManager.Instance.CreateCategoriesToShowList();
+					InterestManager.Instance.UserInterests.Clear();
+					if (NewsReader.Instance.CategoriesUserLike != null)
+						InterestManager.Instance.UserInterests.AddRange(NewsReader.Instance.CategoriesUserLike);
+				});
 			}
 		}
 

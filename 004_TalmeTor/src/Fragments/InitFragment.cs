@@ -16,8 +16,22 @@ namespace TalmeTor.Fragments
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            HasOptionsMenu = true;
             base.OnCreateView(inflater, container, savedInstanceState);
             return inflater.Inflate(Resource.Layout.fragment_init, null);
+        }
+
+        /// <summary>
+        /// Home opens the left menu, as on the other screens; the action bar shows it when the
+        /// categories can't be loaded and the intro stays.
+        /// </summary>
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            if (item.ItemId == Android.Resource.Id.Home)
+            {
+                (Activity as MainActivity).OpenLeftMenu();
+            }
+            return base.OnOptionsItemSelected(item);
         }
     }
 }
