@@ -93,7 +93,6 @@ namespace Ralnevex.Network
 				var stream = FileManager.GetFileStream(filepath, true);
 				var result = await DownloadFileAsync(request, stream, progresshandler, state);
 
-				stream.Flush();
 				stream.Dispose();
 
 				//Copy the base stuff from the result
