@@ -18,11 +18,6 @@ namespace Android.App
 		{
 		}
 
-		public static Context Context
-		{
-			get { return Phone.App; }
-		}
-
 		public virtual void OnCreate()
 		{
 		}

@@ -201,20 +201,9 @@ namespace Android.Preferences
 
 namespace Android.Content.Res
 {
-	public enum Orientation
-	{
-		Portrait = 1,
-		Landscape = 2
-	}
-
 	public class Configuration : Java.Lang.Object
 	{
 		public Java.Util.Locale Locale { get; } = new Java.Util.Locale("pt");
-
-		public Orientation Orientation
-		{
-			get { return Phone.ScreenWidth > Phone.ScreenHeight ? Orientation.Landscape : Orientation.Portrait; }
-		}
 	}
 
 	public class Resources : Java.Lang.Object

@@ -16,23 +16,11 @@ namespace Java.Lang
 	/// <summary>
 	/// Base of every stand-in Android object. Strings and numbers convert to it, as in Xamarin.
 	/// </summary>
-	public class Object : IDisposable
+	public class Object
 	{
-		public Object()
-		{
-		}
-
-		public Object(IntPtr handle, Android.Runtime.JniHandleOwnership transfer)
-		{
-		}
-
 		public Class Class
 		{
 			get { return new Class(GetType()); }
-		}
-
-		public void Dispose()
-		{
 		}
 
 		public static implicit operator Object(string value)

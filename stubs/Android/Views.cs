@@ -25,7 +25,6 @@ namespace Android.Views
 	public enum GravityFlags
 	{
 		Left = 3,
-		Right = 5,
 		Top = 48,
 		Start = 8388611,
 		End = 8388613
@@ -34,8 +33,6 @@ namespace Android.Views
 	[Flags]
 	public enum ShowAsAction
 	{
-		Never = 0,
-		IfRoom = 1,
 		Always = 2,
 		WithText = 4
 	}
@@ -49,14 +46,11 @@ namespace Android.Views
 	{
 		Rotation0 = 0,
 		Rotation90 = 1,
-		Rotation180 = 2,
-		Rotation270 = 3
+		Rotation180 = 2
 	}
 
 	public enum MeasureSpecMode
 	{
-		Unspecified = 0,
-		Exactly = 0x40000000,
 		AtMost = int.MinValue
 	}
 
@@ -75,8 +69,7 @@ namespace Android.Views
 
 	public enum StatusBarVisibility
 	{
-		Visible = 0,
-		Hidden = 1
+		Visible = 0
 	}
 
 	public interface IViewParent
@@ -193,12 +186,6 @@ namespace Android.Views
 			return true;
 		}
 
-		public bool Post(Action action)
-		{
-			UiThread.Post(action);
-			return true;
-		}
-
 		public bool Post(Java.Lang.IRunnable action)
 		{
 			UiThread.Post(action.Run);
@@ -278,10 +265,6 @@ namespace Android.Views
 		{
 		}
 
-		public ViewGroup(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs)
-		{
-		}
-
 		public int ChildCount
 		{
 			get { return children.Count; }
@@ -317,7 +300,6 @@ namespace Android.Views
 		public class LayoutParams : Java.Lang.Object
 		{
 			public const int MatchParent = -1;
-			public const int FillParent = -1;
 			public const int WrapContent = -2;
 
 			public LayoutParams(int width, int height)
@@ -446,7 +428,6 @@ namespace Android.Views
 		IMenuItem Add(int groupId, int itemId, int order, string title);
 		IMenuItem FindItem(int id);
 		IMenuItem GetItem(int index);
-		int Size();
 	}
 
 	public interface IMenuItem
@@ -482,11 +463,6 @@ namespace Android.Views
 		public IMenuItem GetItem(int index)
 		{
 			return Items[index];
-		}
-
-		public int Size()
-		{
-			return Items.Count;
 		}
 	}
 

@@ -67,7 +67,6 @@ namespace Android.Webkit
 
 		public enum RenderPriority
 		{
-			Normal = 0,
 			High = 1
 		}
 

@@ -50,13 +50,6 @@ namespace Android.Widget
 		}
 	}
 
-	public class RelativeLayout : ViewGroup
-	{
-		public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs)
-		{
-		}
-	}
-
 	public class ScrollView : FrameLayout
 	{
 		public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs)
@@ -280,14 +273,12 @@ namespace Android.Widget
 			}
 
 			public string Query { get; private set; }
-			public bool Handled { get; set; }
 		}
 	}
 
 	public interface IListAdapter
 	{
 		int Count { get; }
-		Java.Lang.Object GetItem(int position);
 		long GetItemId(int position);
 		View GetView(int position, View convertView, ViewGroup parent);
 	}
