@@ -149,6 +149,7 @@ namespace Android.Host
 		public static bool IsTablet { get; private set; }
 		public static bool Rotated { get; private set; }
 		public static Application App { get; private set; }
+		public static Type Launcher { get; private set; }
 		public static bool Closed { get; private set; }
 		public static Exception Crashed { get; private set; }
 		public static List<string> Events { get; } = new List<string>();
@@ -193,8 +194,8 @@ namespace Android.Host
 				App = (Application)Activator.CreateInstance(appType);
 				App.OnCreate();
 				Firebase.Iid.FirebaseInstanceId.Start(App);
-				var launcher = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-				StartActivity(new Intent(App, launcher));
+				Launcher = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+				StartActivity(new Intent(App, Launcher));
 			});
 		}
 

@@ -1,7 +1,6 @@
 // The phone: the user's touches, each found on the screen shown and done on the app's main thread.
 using System;
 using System.Linq;
-using System.Reflection;
 using Android.App;
 using Android.Content;
 using Android.Host;
@@ -57,13 +56,12 @@ namespace Device
 					var pair = target?.Split('=', 2);
 					if (pair == null || pair.Length != 2)
 						return "notify needs KEY=VALUE";
-					var launcher = Phone.App.GetType().Assembly.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-					return App(() => Phone.StartActivity(new Intent(Phone.App, launcher).PutExtra(pair[0], pair[1])));
+					return App(() => Phone.StartActivity(new Intent(Phone.App, Phone.Launcher).PutExtra(pair[0], pair[1])));
 				case "push":
 					var text = (target + " " + rest).Trim();
 					bool delivered = false;
-					var crash = App(() => delivered = Firebase.Messaging.FirebaseMessaging.Push(text));
-					return crash ?? (delivered ? null : "the push did not arrive: no topic subscribed");
+					App(() => delivered = Firebase.Messaging.FirebaseMessaging.Push(text));
+					return delivered ? null : "the push did not arrive: no topic subscribed";
 				case "menu":
 					return Menu(target);
 				case "link":

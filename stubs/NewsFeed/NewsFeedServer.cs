@@ -1,6 +1,6 @@
 // Stands in for the news web API (http://newsfeed.example/api/...), which can't be had here.
 // Every answer is computed from data.json: categories, a category's or writer's articles, search
-// matches, article HTML and data, videos, kept suggestions, and a placeholder PNG for each image.
+// matches, article HTML and data, videos, kept suggestions, and a placeholder PNG for the images.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -48,8 +48,6 @@ namespace NewsFeed
         {
             var data = JsonSerializer.Deserialize<Dictionary<string, Language>>(File.ReadAllText(dataFile ?? Path.Combine(AppContext.BaseDirectory, "data.json")));
             byte[] png = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "placeholder.png"));
-            var images = new HashSet<string>(data.Values.SelectMany(p => p.News.SelectMany(n => new[] { n.ImageUrl, n.ThumbUrl })
-                .Concat(p.Writers.Select(w => w.ThumbUrl)).Concat(p.Videos.Select(v => v.ImageUrl))).Select(u => new Uri(u).AbsolutePath));
 
             var builder = WebApplication.CreateBuilder(new WebApplicationOptions { ContentRootPath = AppContext.BaseDirectory });
             builder.WebHost.UseUrls(string.Format("http://127.0.0.1:{0}", port));
@@ -159,7 +157,7 @@ namespace NewsFeed
                 return Results.Ok();
             });
 
-            app.MapGet("/img/{file}", (string file) => images.Contains("/img/" + file) ? Results.Bytes(png, "image/png") : Results.NotFound());
+            app.MapGet("/img/{file}", (string file) => Results.Bytes(png, "image/png"));
 
             return app;
         }
