@@ -108,11 +108,13 @@ namespace Tests
 			var deeper = Do("item subcategory_lvsubcategories 0");
 			Assert.Contains("[0] name=\"Ver notícias de Nordeste\"", deeper);
 			Assert.Contains("[1] favorite=star_unfilled  name=\"Bahia\"", deeper);
+			Assert.Contains("[1] favorite=star_unfilled  name=\"Salvador\"", Do("item subcategory_lvsubcategories 1"));
 			var leaf = Do("item subcategory_lvsubcategories 1");
-			Assert.Contains("== MainActivity: \"Bahia\"", leaf);
+			Assert.Contains("== MainActivity: \"Salvador\"", leaf);
 			Assert.Contains("title=\"Salvador amplia a vacinação nos postos\"", leaf);
 			Start();
-			Do("menu home", "click leftmenu_llcategory", "item detailedcategory_lvcategorylist 1", "item subcategory_lvsubcategories 0");
+			Do("menu home", "click leftmenu_llcategory", "item detailedcategory_lvcategorylist 1", "item subcategory_lvsubcategories 0", "item subcategory_lvsubcategories 1");
+			Assert.Contains("[2] favorite=star_unfilled  name=\"Pernambuco\"", Do("back"));
 			Assert.Contains("[0] favorite=star_unfilled  name=\"Nordeste\"", Do("back"));
 			Assert.Contains("detailedcategory_lvcategorylist ListView: 4 rows", Do("back"));
 			Assert.Contains("browse_vpNews", Do("back"));

@@ -30,10 +30,14 @@ namespace Tests
 			Assert.Contains("categ_lv ListView: 4 rows", Do("menu home", "click llCategories"));
 			Assert.Contains("tvCatgTitle TextView: \"Brasil\"", Do("item categ_lv 1"));
 			Assert.Contains("tvCatgTitle TextView: \"Nordeste\"", Do("item lvSubCategories 0"));
-			var leaf = Do("item lvSubCategories 1");
+			Assert.Contains("tvCatgTitle TextView: \"Bahia\"", Do("item lvSubCategories 1"));
+			var reopened = Do("click ivClose", "menu home", "click llCategories", "item categ_lv 1");
+			Assert.Contains("[0] favorite=star_unfilled  name=\"Nordeste\"", reopened);
+			var leaf = Do("item lvSubCategories 0", "item lvSubCategories 1", "item lvSubCategories 0");
 			Assert.Contains("== MainActivity: \"Bahia\"", leaf);
 			Assert.Contains("gvThirdLineNews ExpandableHeightGridView: 2 rows", leaf);
-			Assert.Contains("tvCatgTitle TextView: \"Brasil\"", Do("menu home", "click ivBackArrow"));
+			Assert.Contains("tvCatgTitle TextView: \"Nordeste\"", Do("menu home", "click ivBackArrow"));
+			Assert.Contains("tvCatgTitle TextView: \"Brasil\"", Do("click ivBackArrow"));
 			Assert.Contains("categ_lv", Do("click ivBackArrow"));
 			Assert.Contains("llInterests", Do("click categ_ivBack"));
 
@@ -42,7 +46,11 @@ namespace Tests
 			Assert.Contains("museu  name=\"Assuntos\"", Do("item personalize_gridViewCategories 0"));
 			Do("item personalize_gridViewCategories 0");
 			Assert.Contains("toast: Educação removido dos interesses", Do("item personalize_gridViewCategories 2"));
-			Do("item personalize_gridViewCategories 2");
+			Do("item personalize_gridViewCategories 2", "item personalize_gridViewCategories 0", "item personalize_gridViewCategories 1", "item personalize_gridViewCategories 1");
+			Assert.Contains("name=\"Salvador\"", Do("item personalize_gridViewCategories 1"));
+			Assert.Contains("name=\"Pernambuco\"", Do("item personalize_gridViewCategories 0"));
+			Assert.Contains("name=\"Rio de Janeiro\"", Do("item personalize_gridViewCategories 0"));
+			Assert.Contains("museu  name=\"Assuntos\"", Do("item personalize_gridViewCategories 0"));
 
 			var interests = Do("menu home", "click llInterests");
 			Assert.Contains("[0] favorite=star_filled  name=\"Educação\"", interests);

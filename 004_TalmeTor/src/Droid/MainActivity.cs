@@ -547,7 +547,7 @@ namespace TalmeTor.Droid
                     }
                     else
                     {
-                        NewsManager.Instance.SelectedCategory = NewsManager.Instance.ReturnCategory;
+                        NewsManager.Instance.SelectedCategory = NewsManager.Instance.ReturnCategories.Pop();
                         SubCategoryFragment.CurrentLevel--;
                         SetContentFrag(new SubCategoryFragment(NewsManager.Instance.SelectedCategory), NewsManager.Instance.SelectedCategory.Name);
                     }

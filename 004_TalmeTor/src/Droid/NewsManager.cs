@@ -17,7 +17,10 @@ namespace TalmeTor.Droid
 
         public List<NewsCategory> CategoriesToShow = new List<NewsCategory>();
 
-        public NewsCategory ReturnCategory { get; set; }
+        /// <summary>
+        /// The parents of the subcategory list shown, nearest last: pushed on each step down, popped by Back.
+        /// </summary>
+        public Stack<NewsCategory> ReturnCategories = new Stack<NewsCategory>();
 
         public string SearchTitle { get; set; }
 

@@ -96,6 +96,7 @@ namespace TalmeTor.Fragments
 			else
 			{
 				SubCategoryFragment.CurrentLevel = 0;
+				NewsManager.Instance.ReturnCategories.Clear();
 				// Rows are offset by one: row 0 maps to Categories[1], so Categories[0] is never
 				// shown as a row target.
 				var selectedItem = NewsReader.Instance.Categories[e.Position + 1];

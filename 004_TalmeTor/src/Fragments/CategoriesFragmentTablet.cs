@@ -59,6 +59,8 @@ namespace TalmeTor.Fragments
                 var newsCatg = NorviLia.NewsReader.Instance.Categories[e.Position + 1];
                 // Stored on NewsManager before the drawer shows the subcategory fragment.
                 NewsManager.Instance.SelectedCategory = newsCatg;
+                SubCategoryFragmentTablet.CurrentLevel = 0;
+                NewsManager.Instance.ReturnCategories.Clear();
 
                 (Activity as MainActivity).SupportFragmentManager.BeginTransaction().SetCustomAnimations(Resource.Animation.enter_from_bottom, Resource.Animation.exit_to_top, Resource.Animation.enter_from_left, Resource.Animation.exit_to_right).Replace(Resource.Id.main_drawer_left, new SubCategoryFragmentTablet(newsCatg)).CommitAllowingStateLoss();
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 using Android.OS;
 using Android.Support.V4.App;
@@ -28,6 +29,7 @@ namespace TalmeTor.Fragments
 
         private int _fragToShow;
         private int _currentLevel = 0;
+        private Stack<NorviLia.NewsCategory> _parentCategories = new Stack<NorviLia.NewsCategory>();
 
         private NorviLia.NewsCategory _newsCatg;
         /// <summary>
@@ -152,10 +154,8 @@ namespace TalmeTor.Fragments
                 //Check if has the subcategory / EX: Editoria Conselhos Finanças ( Finanças é subcategory de Conselhos que é subcategory de Editoria )
                 if (_currentLevel > 0)
                 {
-                    // Going up one level reloads the top category chosen at the first level, not
-                    // the direct parent, because no parent chain is kept.
                     _currentLevel--;
-                    _newsCatg = NorviLia.NewsReader.Instance.Categories[_categoryClickedIndex + 1];
+                    _newsCatg = _parentCategories.Pop();
                     _gridCatgs.Adapter = new Adapters.SubCategoriesGridAdapter(Activity, _newsCatg);
                 }
                 else
@@ -171,6 +171,7 @@ namespace TalmeTor.Fragments
                 if (_newsCatg.SubCategories[e.Position - 1].SubCategories != null)
                 {
                     _currentLevel++;
+                    _parentCategories.Push(_newsCatg);
                     _newsCatg = _newsCatg.SubCategories[e.Position - 1];
                     _gridCatgs.Adapter = new Adapters.SubCategoriesGridAdapter(Activity, _newsCatg);
                     SubCategoryClicked = e.Position;

@@ -75,7 +75,7 @@ namespace TalmeTor.Fragments
             else
             {
                 CurrentLevel++;
-                NewsManager.Instance.ReturnCategory = NewsManager.Instance.SelectedCategory;
+                NewsManager.Instance.ReturnCategories.Push(NewsManager.Instance.SelectedCategory);
                 NewsManager.Instance.SelectedCategory = newsCatg;
                 main.SetContentFragWithAnimation(new SubCategoryFragment(newsCatg), newsCatg.Name);
             }

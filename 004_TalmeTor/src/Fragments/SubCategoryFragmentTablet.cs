@@ -64,9 +64,7 @@ namespace TalmeTor.Fragments
                 }
                 else
                 {
-                    // Only one return category is stored, so going back more than one level reuses
-                    // the same category rather than walking up a stack.
-                    NewsManager.Instance.SelectedCategory = NewsManager.Instance.ReturnCategory;
+                    NewsManager.Instance.SelectedCategory = NewsManager.Instance.ReturnCategories.Pop();
                     // Decrement must match the increment done when drilling down, or the row
                     // offset in ItemClick goes out of step.
                     CurrentLevel--;
@@ -139,7 +137,7 @@ namespace TalmeTor.Fragments
                     // handles clicks.
                     CurrentLevel++;
                     // Remember the parent so the back arrow can restore it.
-                    NewsManager.Instance.ReturnCategory = NewsManager.Instance.SelectedCategory;
+                    NewsManager.Instance.ReturnCategories.Push(NewsManager.Instance.SelectedCategory);
                     NewsManager.Instance.SelectedCategory = newsCatg;
                     (Activity as MainActivity).SupportFragmentManager.BeginTransaction()
                         .SetCustomAnimations(Resource.Animation.right_enter, Resource.Animation.left_out, Resource.Animation.left_enter, Resource.Animation.right_out)
@@ -163,7 +161,7 @@ namespace TalmeTor.Fragments
                 else
                 {
                     CurrentLevel++;
-                    NewsManager.Instance.ReturnCategory = NewsManager.Instance.SelectedCategory;
+                    NewsManager.Instance.ReturnCategories.Push(NewsManager.Instance.SelectedCategory);
                     NewsManager.Instance.SelectedCategory = newsCatg;
                     (Activity as MainActivity).SupportFragmentManager.BeginTransaction()
                         .SetCustomAnimations(Resource.Animation.right_enter, Resource.Animation.left_out, Resource.Animation.left_enter, Resource.Animation.right_out)
