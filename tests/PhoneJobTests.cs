@@ -196,7 +196,9 @@ namespace Tests
 			Assert.False(Ralnevex.Settings.AppSettings.GetBool("RECEIVENOTIFICATION"));
 			Assert.Contains("push topics: LanguagePT", Do("check switchNotificacoes"));
 			Assert.Contains("push topics: LanguageES", Do("check radioButtonLanguageES"));
-			Assert.Contains("title=\"Feria de tecnología reúne a startups en Madrid\"", Do("menu home", "click leftmenu_llmynews"));
+			var spanish = Do("menu home", "click leftmenu_llmynews");
+			Assert.Contains("title=\"Feria de tecnología reúne a startups en Madrid\"", spanish);
+			Assert.Contains("date=\"12 de diciembre de 2026\"", spanish);
 			Assert.Contains("[1] name=\"España\"", Do("menu home", "click leftmenu_llcategory"));
 			Assert.Contains("tvColumnName=\"Lucía Fernández\"", Do("menu home", "click leftmenu_llcolumns"));
 		}

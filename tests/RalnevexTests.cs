@@ -80,6 +80,28 @@ namespace Tests
 			Assert.Equal(3, hits);
 		}
 
+		[Fact]
+		public async Task TwoOverlappingCachedDownloadsOfOneUrlBothGiveTheBody()
+		{
+			Phone();
+			int hits = 0;
+			var both = new TaskCompletionSource();
+			using var server = new LoopbackServer(async c =>
+			{
+				if (Interlocked.Increment(ref hits) == 2)
+					both.SetResult();
+				await Task.WhenAny(both.Task, Task.Delay(5000));
+				var body = System.Text.Encoding.UTF8.GetBytes("notícia");
+				await c.Response.OutputStream.WriteAsync(body, 0, body.Length);
+			});
+
+			var first = CachedDownloadManager.Instance.RequestAsync(WebRequest.Create(server.Url + "img"), null, null);
+			var second = CachedDownloadManager.Instance.RequestAsync(WebRequest.Create(server.Url + "img"), null, null);
+			foreach (var response in await Task.WhenAll(first, second))
+				Assert.Equal("notícia", response.ContentAsString());
+			Assert.Equal(2, hits);
+		}
+
 		class ArticleService : CachedRestService
 		{
 			public string Url;

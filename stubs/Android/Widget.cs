@@ -262,7 +262,9 @@ namespace Android.Widget
 		internal void Submit(string query)
 		{
 			Query.Text = query;
-			QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(query));
+			// As on Android, only a query with something in it is submitted.
+			if (!string.IsNullOrWhiteSpace(query))
+				QueryTextSubmit?.Invoke(this, new QueryTextSubmitEventArgs(query));
 		}
 
 		public class QueryTextSubmitEventArgs : EventArgs

@@ -113,7 +113,7 @@ namespace Ralnevex.Network
 				else
 				{
 					// Indexing and saving right away lets the entry survive a restart.
-					localReference.Add(url, fileName);
+					localReference[url] = fileName;
 					SaveLocalReference();
 				}
 

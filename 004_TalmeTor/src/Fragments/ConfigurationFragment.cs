@@ -72,6 +72,7 @@ namespace TalmeTor.Fragments
             {
 				AppSettings.ForceLanguage(lang);
 				AppSettings.SetString("USERLANGUAGE", lang);
+				Selected = lang == "es" ? 1 : 0;
 				NewsReader.Instance.Reset();
 
 				ChangeNotificationGroup(lang);
