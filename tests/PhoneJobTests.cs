@@ -38,6 +38,10 @@ namespace Tests
 			Assert.Contains("page 2 of 3", rebuilt);
 			Assert.Contains("\"Mais interesses\"", Do("page browse_vpNews 2"));
 			Assert.Contains("\"Destaques\"", Do("page browse_vpNews 0"));
+			Do("page browse_vpNews 2", "item personalize_gridViewCategories 1", "item personalize_gridViewCategories 1");
+			Assert.Contains("name=\"Salvador\"", Do("item personalize_gridViewCategories 1"));
+			Assert.Contains("name=\"Pernambuco\"", Do("item personalize_gridViewCategories 0"));
+			Assert.Contains("name=\"Rio de Janeiro\"", Do("item personalize_gridViewCategories 0"));
 		}
 
 		[Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
@@ -15,6 +16,7 @@ namespace TalmeTor.Fragments
         private int _categoryClickedIndex;
         private int _fragToShow;
         private int _currentLevel = 0;
+        private Stack<NorviLia.NewsCategory> _parentCategories = new Stack<NorviLia.NewsCategory>();
         private NorviLia.NewsCategory _newsCatg;
 
         /// <summary>
@@ -68,11 +70,10 @@ namespace TalmeTor.Fragments
         {
             if (e.Position == 0)
             {
-                // Going up from a deeper level returns to the top category chosen first.
                 if (_currentLevel > 0)
                 {
                     _currentLevel--;
-                    _newsCatg = NorviLia.NewsReader.Instance.Categories[_categoryClickedIndex + 1];
+                    _newsCatg = _parentCategories.Pop();
                     _gridCatgs.Adapter = new Adapters.SubCategoriesGridAdapter(Activity, _newsCatg);
                 }
                 else
@@ -85,6 +86,7 @@ namespace TalmeTor.Fragments
             else if (_newsCatg.SubCategories[e.Position - 1].SubCategories != null)
             {
                 _currentLevel++;
+                _parentCategories.Push(_newsCatg);
                 _newsCatg = _newsCatg.SubCategories[e.Position - 1];
                 _gridCatgs.Adapter = new Adapters.SubCategoriesGridAdapter(Activity, _newsCatg);
             }
