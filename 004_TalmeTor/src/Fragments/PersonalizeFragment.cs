@@ -13,7 +13,6 @@ namespace TalmeTor.Fragments
     public class PersonalizeFragment : Android.Support.V4.App.Fragment
     {
         private ExpandableHeightGridView _gridCatgs;
-        private int _categoryClickedIndex;
         private int _fragToShow;
         private int _currentLevel = 0;
         private Stack<NorviLia.NewsCategory> _parentCategories = new Stack<NorviLia.NewsCategory>();
@@ -55,7 +54,6 @@ namespace TalmeTor.Fragments
             }
             else
             {
-                _categoryClickedIndex = e.Position;
                 _gridCatgs.ItemClick -= GridCategoriesItemClick;
                 _newsCatg = NorviLia.NewsReader.Instance.Categories[e.Position + 1];
                 _gridCatgs.Adapter = new Adapters.SubCategoriesGridAdapter(Activity, _newsCatg);

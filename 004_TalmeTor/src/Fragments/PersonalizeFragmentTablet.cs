@@ -20,7 +20,6 @@ namespace TalmeTor.Fragments
 
         private ExpandableHeightGridView _gridCatgs;
         private int _reopenCategoryIndex;
-        private int _categoryClickedIndex;
         /// <summary>
         /// Static, so the subcategory drilled into survives the fragment being recreated; -1 means
         /// none, and it is reset to -1 on every Back press.
@@ -129,8 +128,6 @@ namespace TalmeTor.Fragments
             }
             else//MenuCategory
             {
-                _categoryClickedIndex = e.Position;
-
                 // The handler is detached before the adapter swap so that only
                 // GridSubCategoriesItemClick receives clicks on the subcategory grid.
                 _gridCatgs.ItemClick -= GridCategoriesItemClick;
