@@ -85,7 +85,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public async Task AnHttpErrorSetsStatusAndStringAsyncThrows()
+		public async Task AnHttpErrorSetsStatusAndStringAsyncThrowsAndABrokenBodyReachesTheHandler()
 		{
 			using var server = new LoopbackServer(c => Send(c, "no such page", 404));
 			var manager = new DownloadManager();
@@ -96,6 +96,16 @@ namespace Tests
 			Assert.Equal(HttpStatusCode.NotFound, response.Status);
 			Assert.IsType<WebException>(response.Error);
 			Assert.Contains("404", ex.Message);
+
+			using var broken = new LoopbackServer(async c =>
+			{
+				c.Response.ContentLength64 = 30000;
+				await c.Response.OutputStream.WriteAsync(new byte[1500], 0, 1500);
+				c.Response.Abort();
+			});
+			var handled = new TaskCompletionSource<DownloadResponse>();
+			manager.StartRequest(broken.Url, handled.SetResult);
+			Assert.IsAssignableFrom<IOException>((await handled.Task.WaitAsync(TimeSpan.FromSeconds(30))).Error);
 		}
 	}
 }

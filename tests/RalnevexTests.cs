@@ -55,6 +55,9 @@ namespace Tests
 			Assert.Equal(System.IO.Path.Combine(context.CacheDir.AbsolutePath, "b"), FileManager.GetCacheFilePath("b"));
 			FileManager.GetDocumentFile("a.json").WriteAll("notícia");
 			Assert.Equal("notícia", File.ReadAllText(FileManager.GetDocumentFilePath("a.json")));
+			using (var stream = FileManager.GetFileStream(FileManager.GetDocumentFilePath("a.json"), true))
+				stream.Write(new byte[] { 49 }, 0, 1);
+			Assert.Equal("1", File.ReadAllText(FileManager.GetDocumentFilePath("a.json")));
 		}
 
 		[Fact]
@@ -144,7 +147,9 @@ namespace Tests
 			var culture = Thread.CurrentThread.CurrentCulture;
 
 			AppSettings.SetString("USERLANGUAGE", "es");
+			Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("pt-BR");
 			AppSettings.SetDouble("ZOOM", 2.5);
+			Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
 			AppSettings.SetBool("RECEIVENOTIFICATION", false);
 			Assert.False(AppSettings.Contains("USERLANGUAGE"));
 			AppSettings.Save();

@@ -28,7 +28,7 @@ namespace Tests
 
 		static Task<LoadInfo<T>> Load<T>(Action<Action<LoadInfo<T>>> call)
 		{
-			var done = new TaskCompletionSource<LoadInfo<T>>();
+			var done = new TaskCompletionSource<LoadInfo<T>>(TaskCreationOptions.RunContinuationsAsynchronously);
 			call(done.SetResult);
 			return done.Task.WaitAsync(TimeSpan.FromSeconds(30));
 		}
@@ -74,12 +74,22 @@ namespace Tests
 			NewsReader.Instance.RemoveCategoryLike(politics);
 			Assert.False(NewsReader.Instance.HasUserLiked(politics));
 			Assert.Equal("31", AppSettings.GetString("CATEGORIESUSERLIKED"));
+
+			// A new download drops the favourites held in memory; the saved ones stay.
+			await Load<NewsCategory[]>(h => NewsReader.Instance.LoadCategories(h));
+			NewsReader.Instance.AddCategoryLike(politics);
+			Assert.Equal("31;21", AppSettings.GetString("CATEGORIESUSERLIKED"));
+			await Load<NewsCategory[]>(h => NewsReader.Instance.LoadCategories(h));
+			NewsReader.Instance.RemoveCategoryLike(politics);
+			Assert.Equal("31", AppSettings.GetString("CATEGORIESUSERLIKED"));
 		}
 
 		[Fact]
 		public async Task CategoriesAndTheirStoriesAreCachedForTheNextStart()
 		{
 			var data = Phone();
+			var beforeCategories = await Load<News[]>(h => NewsReader.Instance.LoadCategoryNews(new NewsCategory { Id = 1 }, h));
+			Assert.Equal(20, beforeCategories.Data.Length);
 			var categories = await Load<NewsCategory[]>(h => NewsReader.Instance.LoadCategories(h));
 			await Load<News[]>(h => NewsReader.Instance.LoadCategoryNews(categories.Data[0], h));
 

@@ -91,9 +91,15 @@ namespace Ralnevex.Network
 				//you probably will increase the probability for this problem to happen.
 
 				var stream = FileManager.GetFileStream(filepath, true);
-				var result = await DownloadFileAsync(request, stream, progresshandler, state);
-
-				stream.Dispose();
+				DownloadResponse result;
+				try
+				{
+					result = await DownloadFileAsync(request, stream, progresshandler, state);
+				}
+				finally
+				{
+					stream.Dispose();
+				}
 
 				//Copy the base stuff from the result
 				var result2 = new CacheDownloadResponse(filepath)
@@ -113,8 +119,11 @@ namespace Ralnevex.Network
 				else
 				{
 					// Indexing and saving right away lets the entry survive a restart.
-					localReference[url] = fileName;
-					SaveLocalReference();
+					lock (this)
+					{
+						localReference[url] = fileName;
+						SaveLocalReference();
+					}
 				}
 
 				return result2;

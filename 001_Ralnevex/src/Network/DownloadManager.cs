@@ -60,7 +60,8 @@ namespace Ralnevex.Network
 
         /// <summary>
         /// Does not wait for the request. The handler runs through Progress&lt;T&gt;, so it is
-        /// posted to the SynchronizationContext captured here, such as the UI thread.
+        /// posted to the SynchronizationContext captured here, such as the UI thread. A request
+        /// that fails with an exception other than WebException reaches it as Error too.
         /// </summary>
         public void StartRequest(WebRequest request, Action<DownloadResponse> responsehandler, Action<DownloadProgress> progresshandler = null, object state = null)
         {
@@ -69,7 +70,7 @@ namespace Ralnevex.Network
             if (responsehandler != null)
             {
                 var progress = new Progress<DownloadResponse>(responsehandler);
-                resp.ContinueWith(arg => ((IProgress<DownloadResponse>)progress).Report(resp.Result));
+                resp.ContinueWith(arg => ((IProgress<DownloadResponse>)progress).Report(arg.IsFaulted ? new DownloadResponse() { HttpRequest = request, State = state, Error = arg.Exception.InnerException } : arg.Result));
             }
         }
 

@@ -106,7 +106,7 @@ namespace Ralnevex.UI
         private static Dictionary<FromLayoutAttribute, System.Reflection.FieldInfo> GetLayoutFields(object element)
         {
 
-            var fields = new Dictionary<FromLayoutAttribute, System.Reflection.FieldInfo>();
+            var fields = new Dictionary<FromLayoutAttribute, System.Reflection.FieldInfo>(ReferenceEqualityComparer.Instance);
 
 
             foreach (var field in element.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
@@ -129,8 +129,8 @@ namespace Ralnevex.UI
 
                     }
 
-                    // Keyed by attribute instance; each field has its own instance, so two fields
-                    // can share an id without a key clash.
+                    // Keyed by attribute instance, compared by reference; each field has its own
+                    // instance, so two fields can share an id without a key clash.
                     fields.Add(at, field);
 
                 }

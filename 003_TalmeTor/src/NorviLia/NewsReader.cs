@@ -90,7 +90,7 @@ namespace TalmeTor.NorviLia
         /// </summary>
         public void AddCategoryLike(NewsCategory category)
         {
-            if (_userslike!=null)
+            if (CategoriesUserLike!=null)
             {
                 // Concat yields a new array, so arrays already handed out by CategoriesUserLike
                 // stay unchanged.
@@ -114,12 +114,12 @@ namespace TalmeTor.NorviLia
 
 
         /// <summary>
-        /// Does nothing when the favourites were never materialized. Reading CategoriesUserLike
-        /// first ensures that the stored list is loaded before removal.
+        /// Does nothing while no categories are loaded. Reading CategoriesUserLike first ensures
+        /// that the stored list is loaded before removal.
         /// </summary>
         public void RemoveCategoryLike(NewsCategory category)
         {
-            if (_userslike != null)
+            if (CategoriesUserLike != null)
             {
                 _userslike = _userslike.Where((p) => p.Id != category.Id).ToArray();
                 string toSave = string.Join(";", _userslike.Select((p) => p.Id));
@@ -230,7 +230,7 @@ namespace TalmeTor.NorviLia
             }
             else
             {
-                lock (_categories)
+                lock (categoriesLoadListeners)
                 {
                     if (!categoriesLoadListeners.ContainsKey(category))
                     {
@@ -250,8 +250,8 @@ namespace TalmeTor.NorviLia
 
         public void SearchNews(string query, Action<LoadInfo<News[]>> handler)
         {
-            // The query is inserted as given, without URL encoding.
-            _downman.StartRequest(string.Format("http://newsfeed.example/api/querynews?l={0}&query={1}", Language(), query), (obj) =>
+            // The query is URL encoded, so spaces, '&' and '#' stay part of it.
+            _downman.StartRequest(string.Format("http://newsfeed.example/api/querynews?l={0}&query={1}", Language(), Uri.EscapeDataString(query)), (obj) =>
             {
 
                 if (obj.Error == null)
@@ -274,14 +274,15 @@ namespace TalmeTor.NorviLia
 			NewsCategory category = response.State as NewsCategory;
 			if (category != null)
 			{
-				lock(_categories)
+				lock(categoriesLoadListeners)
 				{
 					List<Action<LoadInfo<News[]>>> listeners = categoriesLoadListeners[category];
 					if (response.Error == null)
 					{
                         string json = response.ContentAsString();
                         NewsVault.Instance.SaveCategoryNews(category, response.Content);
-                        News[] news = NewsParser.NewsListFromJson(json, _allCategories);
+                        // Before the categories arrive there is no map, and the stories come without theirs.
+                        News[] news = NewsParser.NewsListFromJson(json, _allCategories ?? new Dictionary<int, NewsCategory>());
 						// Updates the shared category object, so every holder sees the new list.
 						category.News = news;
 						var info = new LoadInfo<News[]>(news);

@@ -261,8 +261,7 @@ namespace TalmeTor.NorviLia
 
 
         /// <summary>
-        /// Author and Level-0 categories are written out, but JsonToNews never reads Author back,
-        /// so saved articles return with a null Author.
+        /// Level-0 categories are not written out.
         /// </summary>
         private string NewsToJson(News news)
         {
@@ -309,6 +308,7 @@ namespace TalmeTor.NorviLia
                 News info = new News();
                 info.Id = (int)newsjson["IdNews"];
                 info.Title = (string)newsjson["Title"];
+                info.Author = (string)newsjson["Author"];
                 info.Content = (string)newsjson["Content"];
                 info.Date = (DateTime)newsjson["Date"];
                 info.ImgUrl = (string)newsjson["ImgUrl"];

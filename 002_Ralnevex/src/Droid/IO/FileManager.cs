@@ -38,9 +38,8 @@ namespace Ralnevex.Droid.IO
         {
             if (towrite)
             {
-                // OpenWrite does not truncate, so writing shorter data leaves old trailing bytes
-                // in the file.
-                return File.OpenWrite(file);
+                // Create truncates an existing file, so no old trailing bytes stay after shorter data.
+                return File.Create(file);
             }
             else
             {

@@ -82,7 +82,7 @@ namespace Ralnevex.Droid.Settings
         protected override double Double(string key)
         {
             double value = 0;
-            double.TryParse(settings.GetString(key, "0"), out value);
+            double.TryParse(settings.GetString(key, "0"), NumberStyles.Float, CultureInfo.InvariantCulture, out value);
             return value;
         }
 
@@ -108,9 +108,8 @@ namespace Ralnevex.Droid.Settings
 
         protected override void PutDouble(string key, double value)
         {
-            // ToString uses the current culture, so a culture with comma decimals writes a value
-            // that TryParse may read differently under another culture.
-            editor.PutString(key, value.ToString());
+            // Written and read in the invariant culture, so a language change doesn't alter the value.
+            editor.PutString(key, value.ToString(CultureInfo.InvariantCulture));
         }
 
         protected override void PutString(string key, string value)
