@@ -53,6 +53,7 @@ namespace Tests
 			Assert.Contains("== NewsContentActivity", article);
 			Assert.Contains("wv_news WebView: Feira de tecnologia reúne startups em São Paulo", article);
 			Assert.Contains("[frame https://www.youtube.com/embed/Xy12AbC3dE4?", article);
+			Assert.Equal(2, article.Split("[frame ").Length - 1);
 			Assert.True(NewsVault.Instance.IsNewsRead(new News { Id = 1001 }));
 			Do("back");
 			Network(false);
@@ -107,7 +108,9 @@ namespace Tests
 		{
 			Start();
 
-			Assert.Contains("[1] name=\"Brasil\"", Do("menu home", "click leftmenu_llcategory"));
+			var categories = Do("menu home", "click leftmenu_llcategory");
+			Assert.Contains("[1] name=\"Brasil\"", categories);
+			Assert.Contains("[4] name=\"Vídeos\"", categories);
 			Assert.Contains("[2] favorite=star_unfilled  name=\"São Paulo\"", Do("item detailedcategory_lvcategorylist 1"));
 			var deeper = Do("item subcategory_lvsubcategories 0");
 			Assert.Contains("[0] name=\"Ver notícias de Nordeste\"", deeper);
@@ -120,7 +123,7 @@ namespace Tests
 			Do("menu home", "click leftmenu_llcategory", "item detailedcategory_lvcategorylist 1", "item subcategory_lvsubcategories 0", "item subcategory_lvsubcategories 1");
 			Assert.Contains("[2] favorite=star_unfilled  name=\"Pernambuco\"", Do("back"));
 			Assert.Contains("[0] favorite=star_unfilled  name=\"Nordeste\"", Do("back"));
-			Assert.Contains("detailedcategory_lvcategorylist ListView: 4 rows", Do("back"));
+			Assert.Contains("detailedcategory_lvcategorylist ListView: 5 rows", Do("back"));
 			Assert.Contains("browse_vpNews", Do("back"));
 		}
 
@@ -166,6 +169,9 @@ namespace Tests
 			var theme = Do("item lv_search_themes 0");
 			Assert.Contains("== SearchResultActivity: \"Economia\"", theme);
 			Assert.Contains("lv_searchresults ListView: 3 rows", theme);
+			var ampersand = Do("search searchView P&D");
+			Assert.Contains("lv_searchresults ListView: 1 rows", ampersand);
+			Assert.Contains("Europa aprova lei de P&D", ampersand);
 		}
 
 		[Fact]
@@ -205,6 +211,7 @@ namespace Tests
 			Assert.Contains("date=\"12 de diciembre de 2026\"", spanish);
 			Assert.Contains("[1] name=\"España\"", Do("menu home", "click leftmenu_llcategory"));
 			Assert.Contains("tvColumnName=\"Lucía Fernández\"", Do("menu home", "click leftmenu_llcolumns"));
+			Assert.Contains("push topics: \n", Do("menu home", "click leftmenu_llconfig", "check switchNotificacoes", "check radioButtonLanguagePT") + "\n");
 		}
 
 		[Fact]

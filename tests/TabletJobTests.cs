@@ -20,6 +20,8 @@ namespace Tests
 			var search = Do("menu action_search");
 			Assert.Contains("drawer end (open):", search);
 			Assert.Contains("[4] name=\"Tecnologia\"", search);
+			Network(false);
+			Assert.DoesNotContain("(refreshing)", Do("back", "refresh swipeNewsContent"));
 		}
 
 		[Fact]
@@ -27,7 +29,9 @@ namespace Tests
 		{
 			Start(tablet: true);
 
-			Assert.Contains("categ_lv ListView: 4 rows", Do("menu home", "click llCategories"));
+			var categories = Do("menu home", "click llCategories");
+			Assert.Contains("categ_lv ListView: 5 rows", categories);
+			Assert.Contains("[4] name=\"Vídeos\"", categories);
 			Assert.Contains("tvCatgTitle TextView: \"Brasil\"", Do("item categ_lv 1"));
 			Assert.Contains("tvCatgTitle TextView: \"Nordeste\"", Do("item lvSubCategories 0"));
 			Assert.Contains("tvCatgTitle TextView: \"Bahia\"", Do("item lvSubCategories 1"));
@@ -81,6 +85,13 @@ namespace Tests
 			var theme = Do("item lvThemes 1");
 			Assert.Contains("textViewTitle TextView: \"Educação\"", theme);
 			Assert.Contains("listView_results ListView: 3 rows", theme);
+			Network(false);
+			foreach (var failed in new[] { Do("menu action_search", "search svSearch escolas"), Do("item lvThemes 2") })
+			{
+				Assert.Contains("toast: Sem conexão", failed);
+				Assert.Contains("lvThemes ListView: 5 rows", failed);
+				Assert.DoesNotContain("(busy)", failed);
+			}
 		}
 
 		[Fact]
@@ -98,6 +109,8 @@ namespace Tests
 			Assert.Contains("gvThirdLineNews", turned);
 			Do("menu home", "click llCategories", "item categ_lv 0", "item lvSubCategories 1");
 			Assert.Contains("gvSecondLineNews ExpandableHeightGridView: 3 rows", Do("rotate"));
+			Network(false);
+			Assert.DoesNotContain("(refreshing)", Do("refresh swipeNewsContent"));
 		}
 	}
 }

@@ -261,6 +261,11 @@ namespace Android.Support.V4.App
 		}
 
 		public abstract Fragment GetItem(int position);
+
+		public virtual long GetItemId(int position)
+		{
+			return position;
+		}
 	}
 
 	public static class NavUtils

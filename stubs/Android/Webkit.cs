@@ -48,6 +48,10 @@ namespace Android.Webkit
 		{
 		}
 
+		public void OnResume()
+		{
+		}
+
 		/// <summary>
 		/// The user taps a link: unless the client takes it, the page loads the URL.
 		/// </summary>

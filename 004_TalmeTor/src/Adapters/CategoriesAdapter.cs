@@ -80,7 +80,7 @@ namespace TalmeTor.Adapters
             else
             {
                 // This is shifted by one to skip Categories[0]. With 5 categories, positions 0..3
-                // show Categories[1..4], and position 3 takes the video branch.
+                // show Categories[1..4], and position 4 takes the video branch.
                 wrapper.Name.Text = NewsReader.Instance.Categories[position + 1].Name;
                 wrapper.ImgFavorite.Visibility = ViewStates.Gone;
 
@@ -93,9 +93,8 @@ namespace TalmeTor.Adapters
         {
             get
             {
-                // This is one fewer than Categories.Length, because Categories[0] is not listed.
-                // It assumes the array holds at least one element.
-                return NewsReader.Instance.Categories.Length - 1;
+                // Categories[0] is not listed, and the video entry takes its place as the last row.
+                return NewsReader.Instance.Categories.Length;
             }
         }
 

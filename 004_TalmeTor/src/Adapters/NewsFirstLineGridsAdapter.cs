@@ -144,7 +144,7 @@ namespace TalmeTor.Adapters
 
         public override Java.Lang.Object GetItem(int position)
         {
-            return News[position].Title;
+            return News[_firstGrid ? position : position + 1].Title;
         }
 
         public override long GetItemId(int position)

@@ -140,8 +140,8 @@ namespace TalmeTor.Adapters
 
         public override Java.Lang.Object GetItem(int position)
         {
-            // The title is looked up without the +2 offset used in GetView.
-            return News[position].Title;
+            // The title is looked up with the offset used in GetView.
+            return News[_isSingleCatg ? position : position + 2].Title;
         }
 
         public override long GetItemId(int position)

@@ -85,13 +85,16 @@ namespace TalmeTor.Adapters
             {
                 wrapper.Title.Text = n.Title;
 
-                // Unlike the landscape adapter, Categories is not null-checked here.
-                if (n.Categories.Length > 1)
-                    wrapper.Category.Text = n.Categories[1].Name;
-                else if (n.Categories.Length == 1)
-                    wrapper.Category.Text = n.Categories[0].Name;
-                else
-                    wrapper.Category.Text = m_Context.GetString(Resource.String.Geral);                 
+                // A null Categories array leaves the layout's category text in place.
+                if (n.Categories != null)
+                {
+                    if (n.Categories.Length > 1)
+                        wrapper.Category.Text = n.Categories[1].Name;
+                    else if (n.Categories.Length == 1)
+                        wrapper.Category.Text = n.Categories[0].Name;
+                    else
+                        wrapper.Category.Text = m_Context.GetString(Resource.String.Geral);                 
+                }
 
                 if (_isSingleCatg == true)
                     wrapper.Category.Visibility = ViewStates.Gone;
@@ -133,7 +136,7 @@ namespace TalmeTor.Adapters
 
         public override Java.Lang.Object GetItem(int position)
         {
-            return News[position].Title;
+            return News[_isSingleCatg ? position : position + 1].Title;
         }
 
         public override long GetItemId(int position)

@@ -131,7 +131,7 @@ namespace TalmeTor.Adapters
 
         public override Java.Lang.Object GetItem(int position) => position;
 
-        public override long GetItemId(int position) => position;
+        public override long GetItemId(int position) => NewsVault.Instance.GetUserNews()[position].Id;
 
         public override bool HasStableIds => true;
     }

@@ -117,11 +117,11 @@ namespace TalmeTor.Adapters
 
         public override long GetItemId (int position)
         {
-            return position;
+            return NewsVault.Instance.GetUserNews ()[position].Id;
         }
 
         /// <summary>
-        /// Ids are positions, so after a removal every later row takes a different id.
+        /// Ids are the stories' ids, so a removal leaves the other rows' ids as they were.
         /// </summary>
         public override bool HasStableIds
         {

@@ -109,9 +109,7 @@ namespace TalmeTor.Adapters
                         wrapper.ImgNext.Visibility = ViewStates.Gone;
                     }
 
-                    // This reads the phone fragment's flag even on tablets, not the _canFavorite
-                    // copy taken in the constructor.
-                    if (SubCategoryFragment.CanFavorite)
+                    if (_canFavorite)
                     {
                         wrapper.ImgFavorite.Click += (object sender, EventArgs e) => {
                             // The handler captures position and offset, so it toggles the same row
@@ -153,7 +151,7 @@ namespace TalmeTor.Adapters
                     wrapper.ImgNext.Visibility = ViewStates.Gone;
                 }
 
-                if (SubCategoryFragment.CanFavorite)
+                if (_canFavorite)
                 {
                     wrapper.ImgFavorite.Click += (object sender, EventArgs e) =>
                     {
@@ -192,10 +190,9 @@ namespace TalmeTor.Adapters
         }
 
         /// <summary>
-        /// Without the header offset, so for positions below the top level this returns the item
-        /// before the one shown.
+        /// Below the top level row 0 is the header, which stands for the parent category.
         /// </summary>
-        public override Java.Lang.Object GetItem(int position) => _newsCatg[position].Name;
+        public override Java.Lang.Object GetItem(int position) => _curLevel == 0 ? _newsCatg[position].Name : position == 0 ? _catg.Name : _newsCatg[position - 1].Name;
 
         public override long GetItemId(int position) => position;
 

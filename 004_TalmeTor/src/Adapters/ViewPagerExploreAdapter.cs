@@ -39,6 +39,14 @@ namespace TalmeTor.Adapters
             return  PositionNone;
         }
 
+        /// <summary>
+        /// The pager reattaches the fragment it keeps under an id, so each category keeps its own.
+        /// </summary>
+        public override long GetItemId(int position)
+        {
+            return NewsManager.Instance.CategoriesToShow[position].Id;
+        }
+
         public override int Count
         {
             get

@@ -35,6 +35,11 @@ namespace TalmeTor.Adapters
             return  PositionNone;
         }
 
+        public override long GetItemId(int position)
+        {
+            return NewsManager.Instance.CategoriesToShow[position].Id;
+        }
+
 
         public override int Count
         {

@@ -20,12 +20,15 @@ namespace TalmeTor.Droid
 
         public override bool ShouldOverrideUrlLoading(WebView view, string url)
         {
-            // URLs that are not YouTube links open inside the same WebView and switch the activity
-            // into its "URL open" state.
+            // URLs that are not YouTube links open inside the same WebView and switch a news
+            // activity into its "URL open" state.
             if (!Regex.IsMatch(url, NewsContentActivity.YoutubeRegex) && !url.Contains("m.youtube"))
             {
-                (_context as NewsContentActivity).SupportActionBar.SetHomeAsUpIndicator(Resource.Drawable.x);
-                (_context as NewsContentActivity).UrlOpen = true;
+                if (_context is NewsContentActivity newsActivity)
+                {
+                    newsActivity.SupportActionBar.SetHomeAsUpIndicator(Resource.Drawable.x);
+                    newsActivity.UrlOpen = true;
+                }
                 _context.InvalidateOptionsMenu();
                 view.LoadUrl(url);
                 return true;

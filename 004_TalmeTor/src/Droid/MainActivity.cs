@@ -103,9 +103,9 @@ namespace TalmeTor.Droid
             base.OnCreate(savedInstanceState);
 
             // Reaches the toolbar title view by reflection; GetActionBarTextView returns null if
-            // the field is absent, and this line would then throw.
+            // the field is absent, and the font is then left as it is.
             Typeface tf = Typeface.CreateFromAsset(Assets, "Fonts/lator.ttf");
-            GetActionBarTextView().SetTypeface(tf, TypefaceStyle.Normal);
+            GetActionBarTextView()?.SetTypeface(tf, TypefaceStyle.Normal);
 
             if (CheckIfTablet())
             {

@@ -137,6 +137,7 @@ namespace TalmeTor.Droid
             }
 
             base.OnResume();
+            _wvNews.OnResume();
 
         }
 
@@ -160,11 +161,12 @@ namespace TalmeTor.Droid
 
             if (newContent.Contains(embedTagStart) && newContent.Contains(embedTagEnd))
             {
-                newContent = newContent.Remove(newContent.IndexOf(embedTagStart), embedTagStart.Length);
-                newContent = newContent.Remove(newContent.IndexOf(embedTagEnd), embedTagEnd.Length);
+                newContent = newContent.Replace(embedTagStart, string.Empty);
+                newContent = newContent.Replace(embedTagEnd, string.Empty);
             }
 
-            foreach (Match match in Regex.Matches(content, YoutubeRegex))
+            // Each link once: Replace already swaps every occurrence of it.
+            foreach (Match match in Regex.Matches(content, YoutubeRegex).GroupBy(m => m.Value).Select(g => g.First()))
             {
                 var yId = string.Empty;
 
@@ -307,7 +309,7 @@ namespace TalmeTor.Droid
             _lvCategory.Animation.Duration = 800;
             _lvCategory.Animation.StartNow();
 
-            _dropback.Animation = fadeOutAnimation;
+            _dropback.Animation = AnimationUtils.LoadAnimation(this, Android.Resource.Animation.FadeOut);
             _dropback.Animation.Duration = 400;
             _dropback.Animation.StartNow();
         }
@@ -466,6 +468,7 @@ namespace TalmeTor.Droid
                 return;
 
             // Hide fullscreen and show webview
+            customComponent.RemoveAllViews();
             customComponent.Visibility = ViewStates.Gone;
             mWebView.Visibility = ViewStates.Visible;
 

@@ -58,7 +58,7 @@ namespace TalmeTor.Droid
             base.OnCreate(savedInstanceState);
 
             Typeface tf = Typeface.CreateFromAsset(Assets, "Fonts/lator.ttf");
-            GetActionBarTextView().SetTypeface(tf, TypefaceStyle.Normal);
+            GetActionBarTextView()?.SetTypeface(tf, TypefaceStyle.Normal);
 
             SupportActionBar.SetHomeAsUpIndicator(Resource.Drawable.back_action_bar_button);
             SupportActionBar.Title = Resources.GetString(Resource.String.label_search);
@@ -146,13 +146,15 @@ namespace TalmeTor.Droid
                     }
                     else{
                         Toast.MakeText(this, Resources.GetString(Resource.String.error_no_connection_retry), ToastLength.Short).Show();
+                        _progressBar.Visibility = ViewStates.Gone;
+                        _tvThemes.Visibility = ViewStates.Visible;
+                        _lvThemes.Visibility = ViewStates.Visible;
                     }
                 });
             };
 
-            // Looks up a view by the layout resource id; Util.OverrideFonts gets whatever that
-            // returns.
-            View v = this.FindViewById(this.LayoutResource);
+            // The window's root view holds the whole layout.
+            View v = this.Window.DecorView;
             Util.OverrideFonts(this, v);
 
             _progressBar = FindViewById<ProgressBar>(Resource.Id.progressBar1);
@@ -167,7 +169,7 @@ namespace TalmeTor.Droid
             NewsManager.Instance.SearchNews.Clear();
 
             // Cached category news is shown at once; otherwise it is loaded, and on error the list
-            // stays hidden after a toast.
+            // comes back after a toast.
             if (NewsManager.Instance.NewsInCache(NewsManager.Instance.SelectedCategory.News))
             {
                 NewsManager.Instance.SearchNews.AddRange(NewsManager.Instance.SelectedCategory.News);
@@ -191,6 +193,9 @@ namespace TalmeTor.Droid
                         if (loadInfo.Error != null)
                         {
                             Toast.MakeText(this, Resources.GetString(Resource.String.error_no_connection_retry), ToastLength.Short).Show();
+                            _progressBar.Visibility = ViewStates.Gone;
+                            _tvThemes.Visibility = ViewStates.Visible;
+                            _lvThemes.Visibility = ViewStates.Visible;
                             return;
                         }
                         NewsManager.Instance.SearchNews.Clear();

@@ -38,7 +38,7 @@ namespace TalmeTor.Droid
         {
             base.OnCreate (savedInstanceState);
             Typeface tf = Typeface.CreateFromAsset(Assets, "Fonts/lator.ttf");
-            GetActionBarTextView().SetTypeface(tf, TypefaceStyle.Normal);
+            GetActionBarTextView()?.SetTypeface(tf, TypefaceStyle.Normal);
 
             string title = Intent.GetStringExtra("title");
             SupportActionBar.Title = title;
@@ -105,7 +105,7 @@ namespace TalmeTor.Droid
                 });
             };
 
-            Android.Views.View activityView = FindViewById(LayoutResource);
+            Android.Views.View activityView = Window.DecorView;
             Util.OverrideFonts(this, activityView);
 
 

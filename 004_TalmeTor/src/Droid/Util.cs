@@ -38,13 +38,10 @@ namespace TalmeTor.Droid
 		
 		public static bool OrientationIsPortrait(Android.App.Activity a)
 		{
-			// Rotation0 and Rotation180 return false here, so the result depends on the device's
-			// natural orientation rather than the screen's actual shape.
-			var rotation = a.WindowManager.DefaultDisplay.Rotation;
-			if (rotation == SurfaceOrientation.Rotation0 || rotation == SurfaceOrientation.Rotation180) {
-				return false;
-			} 
-			return true;
+			// The screen's actual shape decides, whatever the device's natural orientation.
+			var point = new Android.Graphics.Point ();
+			a.WindowManager.DefaultDisplay.GetSize (point);
+			return point.Y > point.X;
 		}
         
         /// <summary>

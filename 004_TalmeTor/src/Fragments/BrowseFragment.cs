@@ -24,6 +24,13 @@ namespace TalmeTor.Fragments
             _pos = pos;
         }
 
+        /// <summary>
+        /// Used when the system recreates the fragment; the pager starts on the first page.
+        /// </summary>
+        public BrowseFragment() : this(-1)
+        {
+        }
+
         public BrowseFragment(bool toLast)
         {
             RetainInstance = true;

@@ -31,6 +31,13 @@ namespace TalmeTor.Fragments
             _pos = pos;
         }
 
+        /// <summary>
+        /// Used when the system recreates the fragment; the pager starts on the highlights page.
+        /// </summary>
+        public BrowseFragmentTablet() : this(-1)
+        {
+        }
+
         public BrowseFragmentTablet(bool toLast, int reopenCategoryIndex)
         {
             RetainInstance = true;

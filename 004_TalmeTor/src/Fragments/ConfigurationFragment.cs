@@ -75,7 +75,8 @@ namespace TalmeTor.Fragments
 				Selected = lang == "es" ? 1 : 0;
 				NewsReader.Instance.Reset();
 
-				ChangeNotificationGroup(lang);
+				if (swNotifications.Checked)
+					ChangeNotificationGroup(lang);
 
 				// The categories are loaded again in the new language, as ConfigurationFragmentLanguages does.
 				ProgressDialog pd = ProgressDialog.Show(this.Activity, "", this.Activity.Resources.GetString(Resource.String.loadingcategories), true, false);

@@ -58,18 +58,21 @@ namespace TalmeTor.Fragments
 			{
 				// Any other position leaves language empty and changes no topic.
 				string language = "";
+				bool receive = !AppSettings.Contains("RECEIVENOTIFICATION") || AppSettings.GetBool("RECEIVENOTIFICATION");
 				switch (e.Position)
 				{
 					case 0:
 						language = "pt";
 						// Subscribing to one topic and dropping the other keeps the device on a
-						// single language topic.
-						Firebase.Messaging.FirebaseMessaging.Instance.SubscribeToTopic("LanguagePT");
+						// single language topic, unless notifications are off.
+						if (receive)
+							Firebase.Messaging.FirebaseMessaging.Instance.SubscribeToTopic("LanguagePT");
 						Firebase.Messaging.FirebaseMessaging.Instance.UnsubscribeFromTopic("LanguageES");
 						break;
 					case 1:
 						language = "es";
-						Firebase.Messaging.FirebaseMessaging.Instance.SubscribeToTopic("LanguageES");
+						if (receive)
+							Firebase.Messaging.FirebaseMessaging.Instance.SubscribeToTopic("LanguageES");
 						Firebase.Messaging.FirebaseMessaging.Instance.UnsubscribeFromTopic("LanguagePT");
 						break;
 				}

@@ -175,6 +175,7 @@ namespace TalmeTor.Fragments
 			{
 				NewsReader.Instance.LoadCategoryNews(_newsCategory, loadInfo =>
 				{
+					_swipeLayout.Refreshing = false;
 					if (loadInfo.Error != null)
 					{
 						(Activity as MainActivity).ShowErrorNoNetwork();
@@ -188,8 +189,6 @@ namespace TalmeTor.Fragments
 					if (!NewsManager.Instance.NewsInCache(_newsCategory.News))
 						NewsManager.Instance.NewsCache.AddRange(_newsCategory.News);
 
-					// On error the return above leaves the refresh indicator spinning.
-					_swipeLayout.Refreshing = false;
 					ShowNews();
 				});
 			};
@@ -214,6 +213,9 @@ namespace TalmeTor.Fragments
 
 			NewsReader.Instance.LoadNewsContent(NewsManager.Instance.SelectedNews, loadInfo =>
 				{
+					// The screen may have been left while the content loaded.
+					if (Activity == null)
+						return;
 					if (loadInfo.Error != null)
 					{
 						(Activity as MainActivity).ShowErrorNoNetwork();

@@ -39,12 +39,12 @@ namespace TalmeTor.Fragments
         private ScrollView _sv;
 
         /// <summary>
-        /// This constructor leaves _reopenCategoryIndex at 0, not -1, so the reopen step in
-        /// OnCreateView still clicks the first category.
+        /// This constructor sets _reopenCategoryIndex to -1, so OnCreateView shows the top grid.
         /// </summary>
         public PersonalizeFragmentTablet(int fragToShow)
         {
             RetainInstance = true;
+            _reopenCategoryIndex = -1;
             _fragToShow = fragToShow;
         }
 

@@ -92,9 +92,10 @@ namespace TalmeTor.Fragments
             NewsManager.Instance.SelectedNews = NewsVault.Instance.GetUserNews()[itemClickEventArgs.Position];
 
             NewsReader.Instance.LoadNewsContent(NewsManager.Instance.SelectedNews, (LoadInfo<News> loadInfo) => {
-                // On a load error the article is not opened and nothing is shown.
+                // On a load error the article is not opened and the error is shown.
                 if (loadInfo.Error != null)
                 {
+                    (Activity as MainActivity).ShowErrorNoNetwork();
                     return;
                 }
                 NewsManager.Instance.SelectedNews.Content = loadInfo.Data.Content;

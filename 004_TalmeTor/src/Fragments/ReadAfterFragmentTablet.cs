@@ -91,9 +91,10 @@ namespace TalmeTor.Fragments
 
             NewsReader.Instance.LoadNewsContent(NewsManager.Instance.SelectedNews, (loadInfo) =>
             {
-                // On a load error the news is not opened and no message is shown.
+                // On a load error the news is not opened and the error is shown.
                 if (loadInfo.Error != null)
                 {
+                    (Activity as MainActivity).ShowErrorNoNetwork();
                     return;
                 }
 

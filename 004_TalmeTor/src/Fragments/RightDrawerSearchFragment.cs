@@ -143,7 +143,12 @@ namespace TalmeTor.Fragments
 															(Activity as MainActivity).OpenSearchResultRightDrawer();
 													}
 													else
+													{
 														(Activity as MainActivity).ShowErrorNoNetwork();
+														_progressBar.Visibility = ViewStates.Gone;
+														_tvThemes.Visibility = ViewStates.Visible;
+														_lvThemes.Visibility = ViewStates.Visible;
+													}
 				                               	});
 			};
 
@@ -184,11 +189,14 @@ namespace TalmeTor.Fragments
 
 			NewsReader.Instance.LoadCategoryNews(NewsManager.Instance.SelectedCategory, (loadInfo) =>
 			                                     {
-													// On load error the progress bar stays visible and
-													// the lists stay hidden.
+													// On load error the themes come back in place of the
+													// progress bar.
 													if (loadInfo.Error != null)
 													{
 														(Activity as MainActivity).ShowErrorNoNetwork(); 
+														_progressBar.Visibility = ViewStates.Gone;
+														_tvThemes.Visibility = ViewStates.Visible;
+														_lvThemes.Visibility = ViewStates.Visible;
 									 					return;
 													}
 

@@ -67,8 +67,7 @@ namespace TalmeTor.Droid.Activities
             // move the video into full screen.
             _client = new CustomWebChromeClient(this, _wvNews, videoLayout, SupportActionBar, fullScreenImage);
             _wvNews.SetWebChromeClient(_client);
-            // This client casts its activity to NewsContentActivity when it sees a non-YouTube
-            // URL.
+            // A non-YouTube URL opens in this page too.
             _wvNews.SetWebViewClient(new CustomWebViewClient (this));
             Title = this.Intent.GetStringExtra ("VIDEOTITLE");
             // mainR stays invisible until something else makes it visible.
